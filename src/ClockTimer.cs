@@ -13,7 +13,7 @@ namespace DesktopTimer
 
         public ClockTimer(int intervalSeconds) : this()
         {
-            _intervalSeconds = intervalSeconds;
+            IntervalSeconds = intervalSeconds;
         }
 
         private readonly Timer _driveTimer;
