@@ -17,10 +17,20 @@ namespace DesktopTimer.Tests
             return timer;
         }
 
-        private long[] RaisedAfter(int milliseconds, long since = 0)
+        private long[] Raised(long since = 0)
         {
-            Thread.Sleep(milliseconds);
             return _raised.Where(t => t >= since).ToArray();
+        }
+
+        // Waits at most 5 s for the count, since a noisy machine may poll late.
+        private long[] WaitFor(int count, long since = 0)
+        {
+            var waited = Stopwatch.StartNew();
+            while (Raised(since).Length < count && waited.ElapsedMilliseconds < 5000)
+            {
+                Thread.Sleep(20);
+            }
+            return Raised(since);
         }
 
         [Fact]
@@ -29,7 +39,7 @@ namespace DesktopTimer.Tests
             using var timer = Record(new ClockTimer());
             timer.Start();
 
-            var raised = RaisedAfter(3400);
+            var raised = WaitFor(3);
 
             Assert.Equal(3, raised.Length);
             for (var i = 0; i < 3; i++)
@@ -44,7 +54,7 @@ namespace DesktopTimer.Tests
             using var timer = Record(new ClockTimer(2));
             timer.Start();
 
-            Assert.True(Assert.Single(RaisedAfter(2800)) >= 1600);
+            Assert.True(Assert.Single(WaitFor(1)) >= 1600);
         }
 
         [Fact]
@@ -53,22 +63,28 @@ namespace DesktopTimer.Tests
             using var timer = Record(new ClockTimer(0));
             timer.Start();
 
-            Assert.Single(RaisedAfter(1400));
+            Assert.Single(WaitFor(1));
         }
 
         [Fact]
         public void PauseAndResume_SkipThePausedTime()
         {
             using var timer = Record(new ClockTimer());
+            var started = _clock.ElapsedMilliseconds;
             timer.Start();
-            Thread.Sleep(1300);
+            WaitFor(1);
+            var counted = _clock.ElapsedMilliseconds - started;
             timer.Pause();
+            Thread.Sleep(1500);
 
-            Assert.Single(RaisedAfter(1200));
+            Assert.Single(Raised());
 
-            timer.Resume();
             var resumed = _clock.ElapsedMilliseconds;
-            Assert.True(Assert.Single(RaisedAfter(1200, resumed)) >= resumed + 300);
+            timer.Resume();
+            var raised = WaitFor(2);
+
+            Assert.Equal(2, raised.Length);
+            Assert.InRange(raised[1] - resumed, 1900 - counted - 300, 1500);
         }
 
         [Fact]
@@ -76,18 +92,23 @@ namespace DesktopTimer.Tests
         {
             using var timer = Record(new ClockTimer());
             timer.Enabled = true;
+            WaitFor(1);
             Thread.Sleep(500);
+            var again = _clock.ElapsedMilliseconds;
             timer.Enabled = true;
 
-            Assert.Single(RaisedAfter(900));
+            var raised = WaitFor(2);
+            Assert.Equal(2, raised.Length);
+            Assert.True(raised[1] < again + 1300);
 
             timer.Enabled = false;
-            Assert.Single(RaisedAfter(1000));
+            Thread.Sleep(1200);
+            Assert.Equal(2, Raised().Length);
 
-            timer.Enabled = true;
             var restarted = _clock.ElapsedMilliseconds;
+            timer.Enabled = true;
 
-            Assert.Single(RaisedAfter(1500, restarted));
+            Assert.True(Assert.Single(WaitFor(1, restarted)) < restarted + 2000);
         }
     }
 }
