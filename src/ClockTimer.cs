@@ -21,7 +21,7 @@ namespace DesktopTimer
         private long _tickCount;
         private int _intervalSeconds = 1;
         private bool _enabled;
-        private double _remainingTime;
+        private double _elapsedMilliseconds;
 
         public int IntervalSeconds
         {
@@ -61,15 +61,14 @@ namespace DesktopTimer
         public void Pause()
         {
             _driveTimer.Stop();
-            // Holds milliseconds elapsed since Start, not time left.
-            _remainingTime = TimeSpan.FromTicks(DateTime.Now.Ticks).TotalMilliseconds - _startMilliseconds;
+            _elapsedMilliseconds = TimeSpan.FromTicks(DateTime.Now.Ticks).TotalMilliseconds - _startMilliseconds;
         }
 
         public void Resume()
         {
             _driveTimer.Start();
             // Backdating the start by the paused elapsed time lets tick counting continue.
-            _startMilliseconds = TimeSpan.FromTicks(DateTime.Now.Ticks).TotalMilliseconds - _remainingTime;
+            _startMilliseconds = TimeSpan.FromTicks(DateTime.Now.Ticks).TotalMilliseconds - _elapsedMilliseconds;
         }
 
         public void Stop()
