@@ -1,6 +1,6 @@
 using Cvte.Windows;
 
-namespace  DesktopTimer
+namespace DesktopTimer
 {
     public partial class App : SingleInstanceApp
     {
